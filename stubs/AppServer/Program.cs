@@ -27,8 +27,7 @@ namespace AppServer
 
         static void Main(string[] args)
         {
-            Abrir(args[0], args[1]);
-            Console.WriteLine("Servidor simulado en net.tcp://" + args[0] + ":" + args[1] + "/");
+            Console.WriteLine("Servidor simulado en " + Abrir(args[0], args[1]).Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
 
@@ -45,6 +44,15 @@ namespace AppServer
             Console.WriteLine(operacion + "(" + string.Join(", ", argumentos.Select(Texto)) + ")");
             if (!logueado)
                 throw new FaultException(operacion + ": la sesión no ha iniciado sesión");
+        }
+
+        // The operations that write to the database answer with what they were sent.
+        private int Eco(string operacion, object[] pDataIN, out object[] pDataOUT, out string pStError)
+        {
+            Registrar(operacion, (object)pDataIN);
+            pDataOUT = pDataIN;
+            pStError = "";
+            return pDataIN.Length;
         }
 
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
@@ -144,26 +152,17 @@ namespace AppServer
 
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            Registrar("EjecutarSQL", (object)pDataIN);
-            pDataOUT = pDataIN;
-            pStError = "";
-            return pDataIN.Length;
+            return Eco("EjecutarSQL", pDataIN, out pDataOUT, out pStError);
         }
 
         public int AddEtapaFlujoToDataBase(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            Registrar("AddEtapaFlujoToDataBase", (object)pDataIN);
-            pDataOUT = pDataIN;
-            pStError = "";
-            return pDataIN.Length;
+            return Eco("AddEtapaFlujoToDataBase", pDataIN, out pDataOUT, out pStError);
         }
 
         public int AddNoConformidadToDataBase(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            Registrar("AddNoConformidadToDataBase", (object)pDataIN);
-            pDataOUT = pDataIN;
-            pStError = "";
-            return pDataIN.Length;
+            return Eco("AddNoConformidadToDataBase", pDataIN, out pDataOUT, out pStError);
         }
     }
 }
