@@ -60,10 +60,13 @@ namespace KGnFadocBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Each call replaces the channel without closing the previous one; the service
-            // contract requires a session, so server-side state from the old channel does not
-            // carry over and a new login is needed.
+            // Each call replaces the channel and then aborts the previous one, often faulted; the
+            // service contract requires a session, so server-side state from the old channel does
+            // not carry over and a new login is needed.
+            IKGnFadocWCF anterior = com;
             com = new ServiceWrapper<IKGnFadocWCF>(valueA, valueB).Channel;
+            if (anterior != null)
+                ((IClientChannel)anterior).Abort();
         }
 		#region IAppServer
 		public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
@@ -82,8 +85,11 @@ namespace KGnFadocBD
             {
                 throw new COMException(ex.Message);
             }
-            catch (CommunicationException)
+            catch (CommunicationObjectFaultedException)
             {
+                // The channel had faulted before the call, so the delta never left it and is sent
+                // once more on a new session. Any other dropped connection goes to the last catch, and
+                // the next call finds the channel faulted.
                 // One retry only: if the re-login or the second call fails, that exception is not
                 // caught here and reaches the COM caller as whatever type it is, unwrapped.
                 InicializaServer();
@@ -94,15 +100,12 @@ namespace KGnFadocBD
                 else
                     return obj1;
             }
-            catch (TimeoutException)
+            catch (TimeoutException tioex)
             {
+                // The server may have applied the delta before the reply was lost, so it is not
+                // sent again: the session is rebuilt for the next call and the caller is told.
                 InicializaServer();
-
-                object obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj == null)
-                    return System.DBNull.Value;
-                else
-                    return obj;
+                throw new COMException(tioex.GetType().FullName + "  " + Message);
             }
 			catch(Exception ex)
 			{
@@ -569,8 +572,11 @@ namespace KGnFadocBD
             {
                 throw new COMException(fex.Message);
             }
-            catch (CommunicationException)
+            catch (CommunicationObjectFaultedException)
             {
+                // Only a channel that had faulted before the call never sent the statement, so only
+                // then is it sent again; any other dropped connection goes to the last catch, and the
+                // next call finds the channel faulted.
                 InicializaServer();
                 // The cast is repeated because variables declared inside the try block are not in
                 // scope in the catch block.
@@ -582,16 +588,12 @@ namespace KGnFadocBD
 
                 return iEjecutar;
             }
-            catch (TimeoutException)
+            catch (TimeoutException tioex)
             {
+                // The server may have run the statement before the reply was lost, so it is not
+                // sent again: the session is rebuilt for the next call and the caller is told.
                 InicializaServer();
-                object[] lDataIN = (object[])pDataIN;
-                object[] lDataOUT;
-
-                int iEjecutar = com.EjecutarSQL(lDataIN, out lDataOUT, out pStError);
-                pDataOUT = lDataOUT;
-
-                return iEjecutar;
+                throw new COMException(tioex.GetType().FullName + "  " + Message);
             }
             catch(Exception ex)
             {

@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.Text.RegularExpressions;
 using AppServer;
 using KGnFadocBD;
 using Xunit;
@@ -47,11 +48,27 @@ public class KGnFadocTests : IDisposable
         servidor = ServidorSimulado.Abrir("127.0.0.1", puerto);
     }
 
+    // Console.Out while a call runs; the first line the stand-in prints, the call's own, runs
+    // alRecibir in the server's operation.
+    private class Corte : StringWriter
+    {
+        public Action alRecibir;
+
+        public override void WriteLine(string linea)
+        {
+            base.WriteLine(linea);
+            Action accion = alRecibir;
+            alRecibir = null;
+            if (accion != null)
+                accion();
+        }
+    }
+
     // What the stand-in prints while the call runs.
-    private static string Registro(Action llamada)
+    private static string Registro(Action llamada, Action alRecibir = null)
     {
         TextWriter anterior = Console.Out;
-        StringWriter registro = new StringWriter();
+        StringWriter registro = new Corte { alRecibir = alRecibir };
         Console.SetOut(registro);
         try { llamada(); }
         finally { Console.SetOut(anterior); }
@@ -211,9 +228,15 @@ public class KGnFadocTests : IDisposable
         object parametros = 1;
         fadoc.AS_GetRecords("Reconectar", -1, out registros, 0, "", ref parametros, ref owner);
         Assert.Equal(1, registros);
-        ReiniciarServidor();
+        // A write that reached the server before the connection dropped is not sent again.
+        Action cortar = () => OperationContext.Current.Channel.Abort();
         object datosSalida;
         string error;
+        string registro = Registro(() => Assert.Throws<COMException>(() => fadoc.EjecutarSQL(new object[] { "insert" }, out datosSalida, out error)), cortar);
+        Assert.Single(Regex.Matches(registro, Regex.Escape("EjecutarSQL({insert})")));
+        int errores;
+        registro = Registro(() => Assert.Throws<COMException>(() => fadoc.AS_ApplyUpdates("Reconectar", "delta", 0, out errores, ref owner)), cortar);
+        Assert.Single(Regex.Matches(registro, Regex.Escape("AS_ApplyUpdates(Reconectar")));
         Assert.Equal(1, fadoc.EjecutarSQL(new object[] { "select 1" }, out datosSalida, out error));
     }
 
