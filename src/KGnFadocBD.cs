@@ -105,7 +105,7 @@ namespace KGnFadocBD
                 // The server may have applied the delta before the reply was lost, so it is not
                 // sent again: the session is rebuilt for the next call and the caller is told.
                 InicializaServer();
-                throw new COMException(tioex.GetType().FullName + "  " + Message);
+                throw new COMException(tioex.GetType().FullName + Message);
             }
 			catch(Exception ex)
 			{
