@@ -344,11 +344,11 @@ namespace KGnFadocBD
                 p_data_in_vector = (object[])p_data_in;
 
                 object[] p_data_out_vector;
-                int pramLogin = com.ProgramLogin(p_data_in_vector, out p_data_out_vector, out p_txtError );
+                int iLogin = com.ProgramLogin(p_data_in_vector, out p_data_out_vector, out p_txtError );
 
                 p_data_out = p_data_out_vector;
 
-                return pramLogin;
+                return iLogin;
             }
             catch(FaultException fex)
             {
